@@ -16,8 +16,8 @@ public class StoreListener : MonoBehaviour, IStoreListener
         // Overall Purchasing system, configured with products for this application.
         StoreListener.controller = controller;
 
-        miIAP.Instance.resultText.text = "connected Unity IAP";
-        miIAP.Instance.connectn = true;
+        XiaomiIapManager.Instance.resultText.text = "connected Unity IAP";
+        XiaomiIapManager.Instance.connectn = true;
 
 
     }
@@ -26,7 +26,7 @@ public class StoreListener : MonoBehaviour, IStoreListener
     public void OnInitializeFailed(InitializationFailureReason error)
     {
 
-        miIAP.Instance.resultText.text = "connection failed";
+        XiaomiIapManager.Instance.resultText.text = "connection failed";
 
     }
 
@@ -36,7 +36,7 @@ public class StoreListener : MonoBehaviour, IStoreListener
     {
 
 
-        miIAP.Instance.PComp();
+        XiaomiIapManager.Instance.PComp();
 
 
         return PurchaseProcessingResult.Complete;
@@ -48,13 +48,13 @@ public class StoreListener : MonoBehaviour, IStoreListener
     public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
     {
 
-        miIAP.Instance.resultText.text = "purchasing cancelled";
+        XiaomiIapManager.Instance.resultText.text = "purchasing cancelled";
 
     }
     public void BuyProductID()
     {
         // If Purchasing has been initialized ...
-        if (miIAP.Instance.connectn == true)
+        if (XiaomiIapManager.Instance.connectn == true)
         {
             // ... look up the Product reference with the general product identifier and the Purchasing 
             // system's products collection.
@@ -75,7 +75,7 @@ public class StoreListener : MonoBehaviour, IStoreListener
             {
                 // ... report the product look-up failure situation  
                 Debug.Log("BuyProductID: FAIL. Not purchasing product, either is not found or is not available for purchase");
-                miIAP.Instance.resultText.text = "product not available";
+                XiaomiIapManager.Instance.resultText.text = "product not available";
             }
         }
         // Otherwise ...
@@ -84,7 +84,7 @@ public class StoreListener : MonoBehaviour, IStoreListener
             // ... report the fact Purchasing has not succeeded initializing yet and
             // retry initialization.
             Debug.Log("BuyProductID FAIL. Not initialized.");
-            miIAP.Instance.resultText.text = "not connected";
+            XiaomiIapManager.Instance.resultText.text = "not connected";
             ConfigureIAP();
         }
     }

@@ -57,7 +57,6 @@ public class XiaomiIapManager : MonoBehaviour
             StoreService.Login(this);
 
             XiaomiIapManager.Instance.resultText.text = "Initialized";
-            XiaomiIapManager.Instance.connectn = true;
 
         }
 
@@ -73,7 +72,6 @@ public class XiaomiIapManager : MonoBehaviour
                     "Login successful: userId {0}, channel {1}",
                     userInfo.userId,
                     userInfo.channel));
-            XiaomiIapManager.Instance.connectn = true;
             XiaomiIapManager.Instance.resultText.text = "login succesful";
             initializeIAP.Invoke();
         }
