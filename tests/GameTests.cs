@@ -14,26 +14,47 @@ public abstract class LevelTest
 {
     protected LevelTest()
     {
-        Engine.Reset();
         PlayerPrefs.SetInt("rmvd", 0);
         PlayerPrefs.SetInt("From", 0);
         PlayerPrefs.SetInt("LangState", 0);
+        Relaunch();
+    }
+
+    protected static void Relaunch()
+    {
+        Engine.Reset();
         Player.Launch();
+    }
+
+    protected static void Buy()
+    {
+        Player.Get<StoreListener>().BuyProductID();
+        Engine.Run(0.1f);
+    }
+
+    // Remove-ads is only had by buying it, with the purchase stand-in set to paid by the test.
+    protected static void RemoveAds()
+    {
+        UnityPurchasing.paid = true;
+        Engine.Run(0.2f);
+        Buy();
     }
 }
 
 public class AdsTests : LevelTest
 {
     [Theory]
-    [InlineData(0, true)]
-    [InlineData(1, false)]
-    public void AdsInitializeFourSecondsAfterStartUnlessRemoved(int rmvd, bool ready)
+    [InlineData(false)]
+    [InlineData(true)]
+    public void AdsInitializeFourSecondsAfterStartUnlessRemoved(bool removed)
     {
-        PlayerPrefs.SetInt("rmvd", rmvd);
+        if (removed)
+            RemoveAds();
+        Relaunch();
         Engine.Run(3.8f);
         Assert.False(Advertisement.IsReady());
         Engine.Run(0.4f);
-        Assert.Equal(ready, Advertisement.IsReady());
+        Assert.Equal(!removed, Advertisement.IsReady());
     }
 
     [Theory]
@@ -64,11 +85,13 @@ public class AdsTests : LevelTest
     }
 
     [Theory]
-    [InlineData(0, 0)]
-    [InlineData(1, 1)]
-    public void NoadsRaisesRaIntForOneSecondUnlessRemoved(int rmvd, int after)
+    [InlineData(false, 0)]
+    [InlineData(true, 1)]
+    public void NoadsRaisesRaIntForOneSecondUnlessRemoved(bool removed, int after)
     {
-        PlayerPrefs.SetInt("rmvd", rmvd);
+        if (removed)
+            RemoveAds();
+        Relaunch();
         Engine.Run(0);
         var ads = Player.Get<AdMngr>();
         ads.Noads();
@@ -81,12 +104,6 @@ public class AdsTests : LevelTest
 public class PurchaseTests : LevelTest
 {
     XiaomiIapManager iap => Player.Get<XiaomiIapManager>();
-
-    void Buy()
-    {
-        Player.Get<StoreListener>().BuyProductID();
-        Engine.Run(0.1f);
-    }
 
     [Fact]
     public void AwakeSignsInThenConnectsPurchasing()
@@ -115,14 +132,11 @@ public class PurchaseTests : LevelTest
     [Fact]
     public void PaidPurchaseRemovesAdsForTheNextLaunch()
     {
-        Engine.Run(0.2f);
-        UnityPurchasing.paid = true;
-        Buy();
+        RemoveAds();
         Assert.Equal("purchasing completed", iap.resultText.text);
         Assert.False(iap.RemoveAdsButton.activeSelf);
 
-        Engine.Reset();
-        Player.Launch();
+        Relaunch();
         Engine.Run(0);
         Assert.False(iap.RemoveAdsButton.activeSelf);
         Assert.Equal(1, Player.Get<AdMngr>().raInt);
@@ -177,7 +191,8 @@ public class PanelTests : LevelTest
     [Fact]
     public void OfferPanelSkipsToTheNextLevelWhenAdsAreRemoved()
     {
-        PlayerPrefs.SetInt("rmvd", 1);
+        RemoveAds();
+        Relaunch();
         tutos.offer = true;
         Engine.Run(0.7f);
         Assert.Equal("Level2", Engine.Scene);
