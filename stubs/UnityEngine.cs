@@ -41,7 +41,7 @@ namespace UnityEngine
         static void Frame()
         {
             var due = queue.Where(i => i.due <= Time.time).ToList();
-            var live = objects.Where(o => o.activeSelf).SelectMany(o => o.components).OfType<MonoBehaviour>().ToList();
+            var live = Live.OfType<MonoBehaviour>().Where(b => b.gameObject.activeSelf).ToList();
             foreach (var b in live.Where(b => !b.awoken))
             {
                 b.awoken = true;
@@ -86,7 +86,6 @@ namespace UnityEngine
         // Ends everything that runs, as quitting the player does; saved PlayerPrefs stay.
         public static void Reset()
         {
-            objects.ForEach(o => o.destroyed = true);
             objects.Clear();
             queue.Clear();
             Time.time = 0;
