@@ -38,7 +38,6 @@ public class Tutos : MonoBehaviour {
                 {
                     delay = 0.3f;
                     StartCoroutine(FadeIn());
-                    return;
                 }
                 else
                 {

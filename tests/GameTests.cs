@@ -165,14 +165,16 @@ public class PanelTests : LevelTest
     [InlineData(0, false, 0.2f)]
     [InlineData(1, false, 3.7f)]
     [InlineData(1, true, 0.3f)]
-    public void PanelFadesInAfterItsDelay(int from, bool end, float delay)
+    public void PanelFadesInAfterItsDelayTranslated(int from, bool end, float delay)
     {
         PlayerPrefs.SetInt("From", from);
+        PlayerPrefs.SetInt("LangState", 1);
         tutos.end = end;
         Engine.Run(delay - 0.1f);
         Assert.Equal(0, panel.alpha);
         Engine.Run(0.6f);
         Assert.Equal(1, panel.alpha);
+        Assert.Equal(tutos.TranslatedText, tutos.txt.text);
     }
 
     [Fact]
