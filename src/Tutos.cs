@@ -15,7 +15,7 @@ public class Tutos : MonoBehaviour {
     public bool offer;
     public Text txt;
     public string TranslatedText;
-    private int lnng;
+    private int lang;
     public string ToNextLvl;
     void Start () {
         cg = this.gameObject.GetComponent<CanvasGroup>();
@@ -57,12 +57,12 @@ public class Tutos : MonoBehaviour {
       
      
 
-        lnng = PlayerPrefs.GetInt("LangState");
-        if(lnng==1)
+        lang = PlayerPrefs.GetInt("LangState");
+        if(lang==1)
         {
             if(txt!=null)
             {
-                txt.text=TranslatedText.ToString();
+                txt.text=TranslatedText;
             }
         }
    
