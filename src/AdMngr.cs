@@ -70,9 +70,9 @@ public class AdMngr : MonoBehaviour
     }
     public void ShowRewardBasedVideo()
     {
-        StartCoroutine(LoadnShowaAd());
+        StartCoroutine(LoadAndShowAd());
     }
-    IEnumerator LoadnShowaAd()
+    IEnumerator LoadAndShowAd()
     {
         // Polls every half second with no limit, so the reward ad waits until any placement is
         // ready.
