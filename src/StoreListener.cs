@@ -45,7 +45,7 @@ public class StoreListener : MonoBehaviour, IStoreListener
 
 
 
-    public void OnPurchaseFailed(Product i, PurchaseFailureReason p)
+    public void OnPurchaseFailed(Product product, PurchaseFailureReason reason)
     {
 
         XiaomiIapManager.Instance.resultText.text = "purchasing cancelled";
@@ -91,8 +91,8 @@ public class StoreListener : MonoBehaviour, IStoreListener
 
     public void ConfigureIAP()
     {
-        var module1 = StandardPurchasingModule.Instance();
-        var builder = ConfigurationBuilder.Instance(module1);
+        var module = StandardPurchasingModule.Instance();
+        var builder = ConfigurationBuilder.Instance(module);
         // Define out products.
         var catalog = ProductCatalog.LoadDefaultCatalog();
         foreach (var product in catalog.allProducts)
@@ -114,7 +114,6 @@ public class StoreListener : MonoBehaviour, IStoreListener
             }
         }
 
-        StoreListener t = new StoreListener();
-        UnityPurchasing.Initialize(t, builder);
+        UnityPurchasing.Initialize(new StoreListener(), builder);
     }
 }
